@@ -1,0 +1,23 @@
+namespace Prime31
+{
+	/// <summary>
+	/// Plain data record; step counts come both as ints and as preformatted strings.
+	/// </summary>
+	public class GPGAchievementMetadata
+	{
+		public string formattedCompletedSteps;
+		public string achievementId;
+		public string achievementDescription;
+		public int numberOfSteps;
+		public int type;
+		public double lastUpdatedTimestamp;
+		public string formattedNumberOfSteps;
+		public int state;
+		public double progress;
+		public string revealedIconUrl;
+		public string unlockedIconUrl;
+		public string name;
+		public int completedSteps;
+		public long xpValue;
+	}
+}

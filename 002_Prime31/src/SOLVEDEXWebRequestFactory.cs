@@ -1,0 +1,10 @@
+public class SOLVEDEXWebRequestFactory : IWebRequestFactory
+{
+  /// <summary>
+  /// The verb and command become the request method and URL.
+  /// </summary>
+  public IWebRequest Create( string verb, string command )
+  {
+    return new SOLVEDEXWebRequest( verb, command );
+  }
+}
