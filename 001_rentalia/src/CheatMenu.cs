@@ -1,5 +1,4 @@
 using UnityEngine;
-using SimpleJSON;
 
 /// <summary>
 /// Developer menu that edits lives, diamonds, level progress, stickers and avatars, and shows the

@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.rentalia.bubblebubble;
 
 public class Development : MonoBehaviour 
 {	

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 using com.rentalia.game;
 
 public class NewDayPopup : MenuScript

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using fastJSON;
 using System.Collections.Generic;
 using com.rentalia.game;
 

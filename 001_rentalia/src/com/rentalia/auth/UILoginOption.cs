@@ -2,7 +2,6 @@ using AdvancedInspector;
 using System;
 using UnityEngine;
 using com.rentalia.auth;
-using com.rentalia.dw;
 using metrics;
 
 namespace com.rentalia.auth

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityCommon;
-using Rest;
 
 namespace com.rentalia.common
 {

@@ -1,6 +1,5 @@
 using com.rentalia.common;
 using com.rentalia.game;
-using MetricsData = com.rentalia.game.SOLVEDEXOperator.SOLVEDEXOperatorMetricsData;
 using com.rentalia.shared;
 
 namespace com.rentalia.shared.command

@@ -1,0 +1,4 @@
+public interface IWebRequestFactory
+{
+  IWebRequest Create( string verb, string command );
+}
