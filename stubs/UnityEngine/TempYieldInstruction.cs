@@ -1,0 +1,5 @@
+// Temporary until the engine core is merged (it defines YieldInstruction in Coroutines.cs).
+namespace UnityEngine
+{
+    public class YieldInstruction {}
+}
