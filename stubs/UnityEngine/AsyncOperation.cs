@@ -1,13 +1,9 @@
-// Stand-in for Unity's AsyncOperation: done when the work behind it (if any) has ended.
-using System.Threading.Tasks;
-
+// Stand-in for UnityEngine.AsyncOperation: a coroutine waits on it until isDone.
 namespace UnityEngine
 {
     public class AsyncOperation : YieldInstruction
     {
-        internal Task task;
-
-        public bool isDone { get { return task == null || task.IsCompleted; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
+        public bool isDone { get; internal set; }
+        public float progress { get { return isDone ? 1 : 0; } }
     }
 }

@@ -40,7 +40,9 @@ namespace UnityEngine.Networking
 
         public AsyncOperation Send()
         {
-            return new AsyncOperation { task = Task.Run(Run) };
+            AsyncOperation operation = new AsyncOperation();
+            Task.Run(Run).ContinueWith(t => operation.isDone = true);
+            return operation;
         }
 
         async Task Run()
