@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using com.rentalia.auth;
 using UnityCommon.Singleton;
 
-public class Login : MenuScript
+public class Login : MenuScript, ILoginSelector
 {
 	public class AccountSelectionInfo
 	{

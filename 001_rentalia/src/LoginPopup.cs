@@ -4,7 +4,7 @@ using System;
 using UnityCommon;
 using UnityEngine;
 
-public class LoginPopup : BasicPopup {
+public class LoginPopup : BasicPopup, ILoginSelector {
 
 	public GameObject loginButtonPrefab;
 	public GameObject loginButtonGooglePrefab;
@@ -112,7 +112,7 @@ public class LoginPopup : BasicPopup {
 		};
 	}
 
-	private void UILoginOption_AccountInfoSelected(AccountSelectionInfo info)
+	private void UILoginOption_AccountInfoSelected(Login.AccountSelectionInfo info)
 	{
 		// Show the touch screen.
 		UIManager.Instance.TouchScreen(true, "LoginSelected", true);

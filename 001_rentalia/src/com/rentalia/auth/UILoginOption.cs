@@ -13,7 +13,7 @@ namespace com.rentalia.auth
     [AdvancedInspector(ShowScript = true)]
     public class UILoginOption : MonoBehaviour 
     {
-        protected Login loginSelector;
+        protected ILoginSelector loginSelector;
         public LoginItem loginItem { get; private set; }
         protected AuthManager auth { get { return AuthManager.Instance; } }
         public event Action<Login.AccountSelectionInfo> AccountInfoSelected;
@@ -22,7 +22,7 @@ namespace com.rentalia.auth
         /// Must run before ShowNotification or ShowConfirmation, which use loginSelector, and
         /// expects a LoginItem on the same object.
         /// </summary>
-        public virtual void Init(Login loginSelector, string title, string desc)
+        public virtual void Init(ILoginSelector loginSelector, string title, string desc)
         {
             loginItem = GetComponent<LoginItem>();
             this.loginSelector = loginSelector;
