@@ -11,6 +11,7 @@ namespace UnityCommon
   {
     public delegate void CSRResponse( int responseCode, string request );
     public static CSRResponse OnCSRResponse;
+    public static string SupportUrl = "https://support-api.example/dev/csr_email";
 
     /// <summary>
     /// Builds a support ticket JSON with all log files packed into one base64 field and posts it;
@@ -90,7 +91,7 @@ namespace UnityCommon
       // The joined string is base64 encoded again as a whole, so file bodies end up encoded twice.
       string base64Files = Convert.ToBase64String( logBytes );
 
-      javax.json.JsonObjectBuilder newAccount = new javax.json.JsonBuilderFactory().createObjectBuilder();
+      com.rentalia.common.JsonObjectBuilder newAccount = new com.rentalia.common.JsonBuilderFactory().createObjectBuilder();
       newAccount.add( "game", game );
       newAccount.add( "name", name );
       newAccount.add( "category", category );
@@ -109,7 +110,7 @@ namespace UnityCommon
       // The same buffer is reused for the JSON body that is sent.
       logBytes = utf8.GetBytes( newAccount.build().toString() );
 
-      SOLVEDEXWebRequest request = new SOLVEDEXWebRequest( "POST", "https://support-api.example/dev/csr_email", logBytes );
+      SOLVEDEXWebRequest request = new SOLVEDEXWebRequest( "POST", SupportUrl, logBytes );
       request.headers.Add( "Content-Type", "application/json;charset=UTF-8" );
 
       request.Send( CSRResponseHandler );
