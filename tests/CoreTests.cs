@@ -8,14 +8,14 @@ using Xunit;
 public class CoreTests
 {
     enum Part { A, B }
-    [Expandable(true, true)] int both;
-    [Expandable] int plain;
-    [EnumCollection(typeof(Part))] int parts;
-    [DisplayInParent] int shown;
+    [Expandable(true, true)] public int both;
+    [Expandable] public int plain;
+    [EnumCollection(typeof(Part))] public int parts;
+    [DisplayInParent] public int shown;
 
     static T Attr<T>(string field) where T : Attribute
     {
-        return (T)Attribute.GetCustomAttribute(typeof(CoreTests).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance), typeof(T));
+        return (T)Attribute.GetCustomAttribute(typeof(CoreTests).GetField(field), typeof(T));
     }
 
     [Fact]

@@ -28,8 +28,7 @@ public class WebTests : IDisposable
     public void Dispose()
     {
         Directory.Delete(save, true);
-        Application.streamingAssetsPath = shipped;
-        Application.persistentDataPath = saved;
+        (Application.streamingAssetsPath, Application.persistentDataPath) = (shipped, saved);
     }
 
     static int FreePort()
@@ -51,10 +50,7 @@ public class WebTests : IDisposable
         Assert.True(done());
     }
 
-    static string B64(string text)
-    {
-        return Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
-    }
+    static string B64(string text) => Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
 
     [Fact]
     public void RequestsReachServerAndReadAnswer()
@@ -105,6 +101,51 @@ public class WebTests : IDisposable
         Assert.Null(request.headers.Get("accept"));
     }
 
+    static SOLVEDEXWebRequest Finished(string url)
+    {
+        SOLVEDEXWebRequest r = new SOLVEDEXWebRequest("GET", url);
+        r.Send();
+        StepUntil(() => r.isDone);
+        r.requestId = SOLVEDEXWeb.addRequest("GET", url, null, null, null);
+        SOLVEDEXWebController.Instance.Add(r);
+        return r;
+    }
+
+    static bool Native(long id)
+    {
+        try { SOLVEDEXWeb.getRequestStatus(id); return true; }
+        catch { return false; }
+    }
+
+    // Also proves Start from EngineLoop.Step and a coroutine resuming after its WaitForSeconds.
+    [Fact]
+    public void SweepDropsRequestsFinishedFiveMinutesBefore()
+    {
+        string url = "http://127.0.0.1:" + FreePort() + "/";
+        SOLVEDEXWebRequest old = Finished(url);
+        EngineLoop.Step(130);
+        Assert.True(Native(old.requestId));
+        EngineLoop.Step(270);
+        UnityEngine.Object.Destroy(SOLVEDEXWebController.Instance.gameObject);
+        EngineLoop.Step(0.01f);
+        Assert.False(Native(old.requestId));
+
+        old.requestId = SOLVEDEXWeb.addRequest("GET", url, null, null, null);
+        SOLVEDEXWebRequest fresh = Finished(url);
+        SOLVEDEXWebController.Instance.Add(old);
+        EngineLoop.Step(110);
+        Assert.True(Native(old.requestId));
+        EngineLoop.Step(20);
+        Assert.False(Native(old.requestId));
+        Assert.True(Native(fresh.requestId));
+
+        old.requestId = SOLVEDEXWeb.addRequest("GET", url, null, null, null);
+        UnityEngine.Object.Destroy(SOLVEDEXWebController.Instance.gameObject);
+        EngineLoop.Step(0.01f);
+        Assert.False(Native(fresh.requestId));
+        Assert.True(Native(old.requestId));
+    }
+
     [Fact]
     public void SupportTicketCarriesArgumentsAndFiles()
     {
@@ -119,11 +160,7 @@ public class WebTests : IDisposable
         string[] keys = { "game", "name", "category", "displayName", "level", "loginType", "email", "subject", "message", "version", "device", "os", "userGameId" };
         string[] v = Array.ConvertAll(keys, k => k + " value");
         List<KeyValuePair<string, string>> files = new List<KeyValuePair<string, string>>
-        {
-            new KeyValuePair<string, string>("save", "logs/game.log"),
-            new KeyValuePair<string, string>("save", "net.log"),
-            new KeyValuePair<string, string>("save", "gone.log"),
-        };
+            { KeyValuePair.Create("save", "logs/game.log"), KeyValuePair.Create("save", "net.log"), KeyValuePair.Create("save", "gone.log") };
         CSRSupport.SendCSRData(v[0], v[1], v[2], v[3], v[4], v[5], v[6], v[7], v[8], v[9], v[10], v[11], v[12], files,
             new Dictionary<string, string> { { "device.txt", "manual text" } });
         StepUntil(() => code >= 0);
