@@ -89,7 +89,7 @@ public class NewDayPopupState : MenuState
 		{
 			ChangeState("Downloading");
 		}
-		else if (ClientData.DlcRequired() == false)
+		else if (ClientData.DlcRequired())
 		{
 			ChangeState("NewDay Failed");
 		}
