@@ -217,6 +217,8 @@ public class CheatMenu : MenuScript
 
 	public void WipeSaveData()
 	{
+		com.rentalia.game.GameServerState.Instance.OnCommandExecuted += RequestComplete;
+		com.rentalia.game.GameServerState.Instance.commandExecute(new com.rentalia.shared.command.GameWipeSaveData(com.rentalia.game.NewDay.NowTime()));
 	}
 
 	public void UnlockAllStickers()

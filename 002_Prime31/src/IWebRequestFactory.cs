@@ -1,4 +1,5 @@
 public interface IWebRequestFactory
 {
   IWebRequest Create( string verb, string command );
+  IWebRequest Create( string verb, string command, byte[] body );
 }

@@ -7,4 +7,9 @@ public class SOLVEDEXWebRequestFactory : IWebRequestFactory
   {
     return new SOLVEDEXWebRequest( verb, command );
   }
+
+  public IWebRequest Create( string verb, string command, byte[] body )
+  {
+    return new SOLVEDEXWebRequest( verb, command, body );
+  }
 }
