@@ -53,7 +53,6 @@ public static class PlayerStats
 
 	public static void Save()
 	{
-		Directory.CreateDirectory(Application.persistentDataPath);
 		File.WriteAllText(SavePath, System.Text.Json.JsonSerializer.Serialize(data, jsonOptions));
 	}
 

@@ -13,7 +13,7 @@ namespace com.rentalia.game
 
 		public static ServerTime NowTime()
 		{
-			return new ServerTime(SystemTime.GetTimeInMs());
+			return new ServerTime(System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
 		}
 
 		/// <summary>
