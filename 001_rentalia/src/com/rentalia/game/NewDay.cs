@@ -13,7 +13,7 @@ namespace com.rentalia.game
 
 		public static ServerTime NowTime()
 		{
-			return new ServerTime(System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+			return new ServerTime(SystemTime.GetTimeInMs());
 		}
 
 		/// <summary>
