@@ -10,6 +10,7 @@ using GooglePlayGames;
 using Servers;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 [Collection("Engine")]
 public class SignInTests : IDisposable
@@ -32,6 +33,7 @@ public class SignInTests : IDisposable
         PlayGamesPlatform.Supported = true;
         GPManager.signOut();
         FacebookStub.logout();
+        LWAManager.clearAuthData();
         GameServerState.Instance.requestNewDay = false;
         GameServerState.Instance.pressedPlay = false;
     }
@@ -53,6 +55,7 @@ public class SignInTests : IDisposable
 
     static void SignInNew()
     {
+        AuthManager.Instance.clearAuthSession();
         AuthManager.Instance.setUserLoginResponse(UserLoginResponse.CREATE_NEW);
         Run(() => AuthManager.Instance.isAuthenticated());
     }
@@ -134,5 +137,128 @@ public class SignInTests : IDisposable
         Assert.Equal(Localization.Get("LOGIN_ERROR"), Shown());
         Assert.True(login != null);
         Assert.False(AuthManager.Instance.isAuthenticated());
+    }
+
+    static T Hidden<T>(Login login, int index) where T : UILoginOption
+    {
+        T option = login.content.transform.GetChild(index).GetComponent<T>();
+        option.gameObject.SetActive(true);
+        option.Init(login, "", "");
+        option.AccountInfoSelected += i => AuthManager.Instance.setUserLoginResponse(i.loginResponse);
+        return option;
+    }
+
+    [Fact]
+    public void BindOptionsConfirmAndBindTheAccount()
+    {
+        SignInNew();
+        Login login = OpenLogin();
+        Hidden<BindGooglePlayOption>(login, 7).SendMessage("OnClick");
+        Run(() => Object.FindObjectOfType<ConfirmPopup>() != null);
+        Assert.Equal(Localization.Get("CONFIRMATION_BIND_GP_ACCOUNT").Replace("{GOOGLEPLAY_ALIAS}", "Pat"), Shown());
+        Confirm();
+        Run(() => AuthManager.Instance.doesPrimaryLoginExistInSave());
+        Assert.Equal(AuthManager.Instance.getCurrentUserId(), server.logins["gp:p1"].id);
+        Assert.False(AuthManager.Instance.hasUnboundAnonAccount());
+
+        AccountInfo.Delete();
+        SignInNew();
+        GameObject lwa = new GameObject("LWAManager");
+        lwa.AddComponent<LWAManager>();
+        Hidden<BindAmazonOption>(login, 3).SendMessage("OnClick");
+        lwa.SendMessage("onLogoutSuccess", "");
+        lwa.SendMessage("onSuccess", "");
+        Run(() => Object.FindObjectOfType<ConfirmPopup>() != null);
+        Assert.Contains(LWAManager.playerName(), Shown());
+        Confirm();
+        Run(() => AuthManager.Instance.doesPrimaryLoginExistInSave());
+        Assert.Equal(AuthManager.Instance.getCurrentUserId(), server.logins["amazon:"].id);
+    }
+
+    [Fact]
+    public void BindConflictKicksUserAndReopensLoginPrompt()
+    {
+        SignInNew();
+        server.logins["gp:p1"] = server.AddAccount();
+        Hidden<BindGooglePlayOption>(OpenLogin(), 7).SendMessage("OnClick");
+        Run(() => Object.FindObjectOfType<ConfirmPopup>() != null);
+        Assert.Equal(Localization.Get("ERROR_SOLVEDEX_AUTH_BIND_CONFLICT"), Shown());
+        Assert.False(AuthManager.Instance.isAuthenticated());
+        Confirm();
+        Assert.NotNull(Object.FindObjectOfType<LoginPopup>());
+        Assert.Equal(1, server.logins.Count);
+    }
+
+    static MainMenu OpenMainMenu()
+    {
+        return ((GameObject)Object.Instantiate(Resources.Load("Scenes/GameMainMenu"))).GetComponent<MainMenu>();
+    }
+
+    [Fact]
+    public void MainMenuSignsInSavedAccountAndPlaysPendingNewDay()
+    {
+        SignInNew();
+        SignInNew();
+        Assert.True(AuthManager.Instance.getCurrentAccount().ClearSaveData);
+        AuthManager.Instance.clearAuthSession();
+        GameServerState.Instance.requestNewDay = true;
+        MainMenu menu = OpenMainMenu();
+        Assert.True(menu.spinner.activeSelf);
+        Assert.False(menu.btnPlay.activeSelf);
+        Run(() => GameServerState.Instance.pressedPlay);
+        Assert.True(AuthManager.Instance.isAuthenticated());
+        Assert.False(menu.spinner.activeSelf);
+        Assert.False(GameServerState.Instance.requestNewDay);
+        Assert.False(AuthManager.Instance.getCurrentAccount().ClearSaveData);
+        Assert.NotNull(Object.FindObjectOfType<NewDayPopup>());
+    }
+
+    [Fact]
+    public void MainMenuShowsPlayAndRunsItsButtons()
+    {
+        SignInNew();
+        AuthManager.Instance.clearAuthSession();
+        MainMenu menu = OpenMainMenu();
+        Run(() => menu.btnPlay.activeSelf);
+        Assert.True(menu.btnPlay.GetComponent<TweenAlpha>().enabled);
+        Assert.True(menu.facebookButton.activeSelf);
+        menu.FacebookConnect();
+        Assert.False(menu.facebookButton.activeSelf);
+        Assert.True(menu.btnPlay.GetComponentInChildren<BoxCollider>().enabled);
+        menu.FacebookConnect();
+        Assert.True(menu.facebookButton.activeSelf);
+        menu.PrivacyPolicy();
+        Assert.Equal(Localization.Get("PRIVACY_POLICY_URL"), Application.openedURLs.Single());
+        Input.PressKey(KeyCode.Escape);
+        EngineLoop.Step(0.05f);
+        Assert.Equal(Localization.Get("QUIT_CONFIRMATION"), Shown());
+        Confirm();
+        Assert.True(Application.isQuitting);
+        menu.Settings();
+        Assert.Equal("Settings", Object.FindObjectOfType<MenuScript>().name);
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        metrics.UnityMetricsManager.flush();
+        Console.SetOut(console);
+        Assert.Contains("menu_main_facebook_click", log.ToString());
+        Assert.Contains("menu_main_policy_click", log.ToString());
+    }
+
+    [Fact]
+    public void MainMenuOfflinePlayNeedsDlcElseLoadsMap()
+    {
+        SignInNew();
+        AuthManager.Instance.clearAuthSession();
+        server.Stop();
+        MainMenu menu = OpenMainMenu();
+        Run(() => menu.btnPlay.activeSelf);
+        ClientData.DlcUrl = "file:///dlc";
+        menu.Play();
+        EngineLoop.Step(0.05f);
+        Assert.Equal(Localization.Get("MISSING_DLC"), Shown());
+        ClientData.DlcUrl = null;
+        menu.Play();
+        Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "GameMap");
     }
 }

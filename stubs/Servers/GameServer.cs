@@ -15,11 +15,16 @@ namespace Servers
 	{
 		public const int ERROR_UNKNOWN_COMMAND = 1;
 		public const int ERROR_NO_ACCOUNT = 2;
+		public const int ERROR_BIND_CONFLICT = 3;
 
 		public class Account
 		{
 			public string id;
 			public long diamonds;
+			/// <summary>
+			/// Resumes the account from the device that made it.
+			/// </summary>
+			public string secret;
 		}
 
 		public class Command
@@ -31,6 +36,10 @@ namespace Servers
 
 		public readonly List<Account> accounts = new List<Account>();
 		public readonly List<Command> commands = new List<Command>();
+		/// <summary>
+		/// Platform logins ("platform:id") and the account each is bound to.
+		/// </summary>
+		public readonly Dictionary<string, Account> logins = new Dictionary<string, Account>();
 		/// <summary>
 		/// When set, each new day tells the client to update from this address first.
 		/// </summary>
@@ -103,7 +112,37 @@ namespace Servers
 					if (updateUrl != null) ok["update_url"] = updateUrl;
 					return ok;
 			}
-			return Error(ERROR_UNKNOWN_COMMAND, "unknown command " + command.name);
+			return AccountAnswer(command.name, command.json) ?? Error(ERROR_UNKNOWN_COMMAND, "unknown command " + command.name);
+		}
+
+		/// <summary>
+		/// The account commands: create one, resume one by its secret or by a platform login bound
+		/// to it, bind a platform login to one, find the accounts bound to a platform login.
+		/// </summary>
+		Dictionary<string, object> AccountAnswer(string name, JsonNode json)
+		{
+			string login = json["platform"] + ":" + json["platform_id"];
+			Account account = json["platform"] != null && name != "account_bind" ? logins.GetValueOrDefault(login)
+				: accounts.Find(a => a.id == (string)json["user_id"] && a.secret == (string)json["secret"]);
+			switch (name)
+			{
+				case "account_create":
+					account = AddAccount();
+					account.secret = System.Guid.NewGuid().ToString("N");
+					break;
+				case "account_find":
+					return new Dictionary<string, object> { { "type", 1 }, { "accounts", account == null ? new string[0] : new[] { account.id } } };
+				case "account_bind":
+					if (account != null && logins.GetValueOrDefault(login, account) != account) return Error(ERROR_BIND_CONFLICT, "ERROR_SOLVEDEX_AUTH_BIND_CONFLICT");
+					if (account != null) logins[login] = account;
+					break;
+				case "account_resume":
+					break;
+				default:
+					return null;
+			}
+			if (account == null) return Error(ERROR_NO_ACCOUNT, "ERROR_SOLVEDEX_AUTH_NO_ACCOUNT");
+			return new Dictionary<string, object> { { "type", 1 }, { "user_id", account.id }, { "secret", account.secret } };
 		}
 
 		static Dictionary<string, object> Error(int id, string message)
