@@ -51,7 +51,8 @@ namespace UnityEngine
                     data = File.ReadAllBytes(cacheFile);
                     return;
                 }
-                if (url.StartsWith("file://")) data = File.ReadAllBytes(new Uri(url).LocalPath);
+                // A rooted path is read as a file too, as a streaming assets folder on the device is.
+                if (url.StartsWith("file://") || Path.IsPathRooted(url)) data = File.ReadAllBytes(new Uri(url).LocalPath);
                 else
                 {
                     using (HttpResponseMessage response = await client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead, cancel.Token))
