@@ -1,9 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using com.rentalia.auth;
 using com.rentalia.game;
 using GooglePlayGames;
@@ -21,11 +18,7 @@ public class SignInTests : IDisposable
     {
         EngineLoop.Reset();
         Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        server.Start(port);
+        server.Start(TestHost.FreePort());
         ClientData.GameServerUrl = server.Url;
         ClientData.DlcUrl = null;
         PlayGamesPlatform.devicePlayerId = "p1";
@@ -38,17 +31,10 @@ public class SignInTests : IDisposable
         GameServerState.Instance.pressedPlay = false;
     }
 
-    public void Dispose() { server.Stop(); }
-
-    static void Run(Func<bool> until)
+    public void Dispose()
     {
-        for (int i = 0; i < 400 && !until(); i++)
-        {
-            EngineLoop.Step(0.05f);
-            Thread.Sleep(5);
-        }
-        Assert.True(until());
-        EngineLoop.Step(0.05f);
+        server.Stop();
+        Directory.Delete(Application.persistentDataPath, true);
     }
 
     static string Shown() { return Object.FindObjectOfType<ConfirmPopup>().text.text; }
@@ -57,7 +43,7 @@ public class SignInTests : IDisposable
     {
         AuthManager.Instance.clearAuthSession();
         AuthManager.Instance.setUserLoginResponse(UserLoginResponse.CREATE_NEW);
-        Run(() => AuthManager.Instance.isAuthenticated());
+        TestHost.StepUntil(() => AuthManager.Instance.isAuthenticated());
     }
 
     static void Confirm()
@@ -86,14 +72,18 @@ public class SignInTests : IDisposable
     public void LoginMenuNewAccountSignsInAndCloses()
     {
         PlayGamesPlatform.Supported = false;
-        Login login = OpenLogin();
+        AuthManager.Instance.reauthenticate();
+        EngineLoop.Step(0.05f);
+        Login login = Object.FindObjectOfType<Login>();
+        Assert.True(AuthManager.Instance.isWaitingForUserLoginInput());
         Transform[] options = Options(login.content);
         Assert.Equal(new[] { false, true, false, false, false, false, false, false }, options.Select(o => o.gameObject.activeSelf));
         Assert.Equal(Localization.Get("LOGIN_NEW_ACCOUNT"), options[1].GetComponent<LoginItem>().title.text);
         options[1].SendMessage("OnClick");
-        Run(() => login == null);
+        TestHost.StepUntil(() => login == null);
         Assert.True(AuthManager.Instance.isAuthenticated());
         Assert.True(AuthManager.Instance.hasUnboundAnonAccount());
+        Assert.False(AuthManager.Instance.isWaitingForUserLoginInput());
         Assert.Equal(server.accounts[0].id, AuthManager.Instance.getCurrentUserId());
     }
 
@@ -105,19 +95,19 @@ public class SignInTests : IDisposable
         Transform[] options = OpenPrompt();
         Assert.Equal(new[] { true, true, false, false, false, false, true, false }, options.Select(o => o.gameObject.activeSelf));
         options[0].SendMessage("OnClick");
-        Run(() => Object.FindObjectOfType<LoginPopup>() == null);
+        TestHost.StepUntil(() => Object.FindObjectOfType<LoginPopup>() == null);
         Assert.Equal(first, AuthManager.Instance.getCurrentUserId());
 
         OpenPrompt()[1].SendMessage("OnClick");
         Assert.Equal(Localization.Get("NEW_ACCOUNT_OVERWRITE_DESC"), Shown());
         Confirm();
-        Run(() => Object.FindObjectOfType<LoginPopup>() == null);
+        TestHost.StepUntil(() => Object.FindObjectOfType<LoginPopup>() == null);
         Assert.NotEqual(first, AuthManager.Instance.getCurrentUserId());
         Assert.True(AuthManager.Instance.getCurrentAccount().ClearSaveData);
 
         server.logins["gp:p1"] = server.accounts[0];
         OpenPrompt()[6].SendMessage("OnClick");
-        Run(() => Object.FindObjectOfType<LoginPopup>() == null);
+        TestHost.StepUntil(() => Object.FindObjectOfType<LoginPopup>() == null);
         Assert.Equal(first, AuthManager.Instance.getCurrentUserId());
         Assert.Equal(new[] { "p1" }, AuthManager.Instance.getUsernames("gp"));
         Assert.False(AuthManager.Instance.hasUnboundAnonAccount());
@@ -128,12 +118,12 @@ public class SignInTests : IDisposable
     {
         Login login = OpenLogin();
         Options(login.content)[6].SendMessage("OnClick");
-        Run(() => Object.FindObjectOfType<ConfirmPopup>() != null);
+        TestHost.StepUntil(() => Object.FindObjectOfType<ConfirmPopup>() != null);
         Assert.Equal(Localization.Get("ERROR_SOLVEDEX_AUTH_NO_ACCOUNT"), Shown());
         Confirm();
         server.Stop();
         Options(login.content)[1].SendMessage("OnClick");
-        Run(() => Object.FindObjectOfType<ConfirmPopup>() != null);
+        TestHost.StepUntil(() => Object.FindObjectOfType<ConfirmPopup>() != null);
         Assert.Equal(Localization.Get("LOGIN_ERROR"), Shown());
         Assert.True(login != null);
         Assert.False(AuthManager.Instance.isAuthenticated());
@@ -154,10 +144,10 @@ public class SignInTests : IDisposable
         SignInNew();
         Login login = OpenLogin();
         Hidden<BindGooglePlayOption>(login, 7).SendMessage("OnClick");
-        Run(() => Object.FindObjectOfType<ConfirmPopup>() != null);
+        TestHost.StepUntil(() => Object.FindObjectOfType<ConfirmPopup>() != null);
         Assert.Equal(Localization.Get("CONFIRMATION_BIND_GP_ACCOUNT").Replace("{GOOGLEPLAY_ALIAS}", "Pat"), Shown());
         Confirm();
-        Run(() => AuthManager.Instance.doesPrimaryLoginExistInSave());
+        TestHost.StepUntil(() => AuthManager.Instance.doesPrimaryLoginExistInSave());
         Assert.Equal(AuthManager.Instance.getCurrentUserId(), server.logins["gp:p1"].id);
         Assert.False(AuthManager.Instance.hasUnboundAnonAccount());
 
@@ -168,10 +158,10 @@ public class SignInTests : IDisposable
         Hidden<BindAmazonOption>(login, 3).SendMessage("OnClick");
         lwa.SendMessage("onLogoutSuccess", "");
         lwa.SendMessage("onSuccess", "");
-        Run(() => Object.FindObjectOfType<ConfirmPopup>() != null);
+        TestHost.StepUntil(() => Object.FindObjectOfType<ConfirmPopup>() != null);
         Assert.Contains(LWAManager.playerName(), Shown());
         Confirm();
-        Run(() => AuthManager.Instance.doesPrimaryLoginExistInSave());
+        TestHost.StepUntil(() => AuthManager.Instance.doesPrimaryLoginExistInSave());
         Assert.Equal(AuthManager.Instance.getCurrentUserId(), server.logins["amazon:"].id);
     }
 
@@ -181,7 +171,7 @@ public class SignInTests : IDisposable
         SignInNew();
         server.logins["gp:p1"] = server.AddAccount();
         Hidden<BindGooglePlayOption>(OpenLogin(), 7).SendMessage("OnClick");
-        Run(() => Object.FindObjectOfType<ConfirmPopup>() != null);
+        TestHost.StepUntil(() => Object.FindObjectOfType<ConfirmPopup>() != null);
         Assert.Equal(Localization.Get("ERROR_SOLVEDEX_AUTH_BIND_CONFLICT"), Shown());
         Assert.False(AuthManager.Instance.isAuthenticated());
         Confirm();
@@ -205,7 +195,7 @@ public class SignInTests : IDisposable
         MainMenu menu = OpenMainMenu();
         Assert.True(menu.spinner.activeSelf);
         Assert.False(menu.btnPlay.activeSelf);
-        Run(() => GameServerState.Instance.pressedPlay);
+        TestHost.StepUntil(() => GameServerState.Instance.pressedPlay);
         Assert.True(AuthManager.Instance.isAuthenticated());
         Assert.False(menu.spinner.activeSelf);
         Assert.False(GameServerState.Instance.requestNewDay);
@@ -219,7 +209,7 @@ public class SignInTests : IDisposable
         SignInNew();
         AuthManager.Instance.clearAuthSession();
         MainMenu menu = OpenMainMenu();
-        Run(() => menu.btnPlay.activeSelf);
+        TestHost.StepUntil(() => menu.btnPlay.activeSelf);
         Assert.True(menu.btnPlay.GetComponent<TweenAlpha>().enabled);
         Assert.True(menu.facebookButton.activeSelf);
         menu.FacebookConnect();
@@ -252,13 +242,13 @@ public class SignInTests : IDisposable
         AuthManager.Instance.clearAuthSession();
         server.Stop();
         MainMenu menu = OpenMainMenu();
-        Run(() => menu.btnPlay.activeSelf);
+        TestHost.StepUntil(() => menu.btnPlay.activeSelf);
         ClientData.DlcUrl = "file:///dlc";
         menu.Play();
         EngineLoop.Step(0.05f);
         Assert.Equal(Localization.Get("MISSING_DLC"), Shown());
         ClientData.DlcUrl = null;
         menu.Play();
-        Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "GameMap");
+        TestHost.StepUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "GameMap");
     }
 }
