@@ -93,6 +93,12 @@ namespace com.rentalia.auth
 			return usernames;
 		}
 
+		private void savePrimaryLogin(string[] login, string userId)
+		{
+			SecureStorage.setProperties(AccountInfo.PRIMARY_LOGIN, new Dictionary<string, string> {
+				{ "platform", login[0] }, { "id", login[1] }, { "userId", userId } });
+		}
+
 		private string getPrimaryLogin(string property)
 		{
 			string value;
@@ -205,8 +211,7 @@ namespace com.rentalia.auth
 			new AccountInfo(userId, answer.getString("secret"), previous != null && (previous.userId != userId || previous.ClearSaveData)).Save();
 			if (login != null)
 			{
-				SecureStorage.setProperties(AccountInfo.PRIMARY_LOGIN, new Dictionary<string, string> {
-					{ "platform", login[0] }, { "id", login[1] }, { "userId", userId } });
+				savePrimaryLogin(login, userId);
 			}
 			authenticated = true;
 			waitingForUserInput = false;
@@ -233,10 +238,13 @@ namespace com.rentalia.auth
 			{
 				yield return StartCoroutine(Send("account_find", LoginJson(login), (JsonObject a) => answer = a));
 			}
+			else
+			{
+				yield return null;
+			}
 			if (answer != null && answer.containsKey("accounts") && answer.getJsonArray("accounts").size() > 0)
 			{
-				SecureStorage.setProperties(AccountInfo.PRIMARY_LOGIN, new Dictionary<string, string> {
-					{ "platform", login[0] }, { "id", login[1] }, { "userId", answer.getJsonArray("accounts").getString(0) } });
+				savePrimaryLogin(login, answer.getJsonArray("accounts").getString(0));
 			}
 			if (RetrievedAuthAccounts != null)
 			{
