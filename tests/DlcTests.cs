@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Text;
+using UnityEngine.SceneManagement;
 using UnityEngine;
 using Xunit;
 
@@ -102,5 +105,113 @@ public class DlcTests : IDisposable
         Assert.Null(www.assetBundle);
         TestHost.StepUntil(() => AssetBundleManager.Cached("c", 2));
         Assert.Null(AssetBundleManager.GetAssetBundle("missing"));
+    }
+
+    static DownloadLevels StartDownload(List<string> log)
+    {
+        StartManager();
+        DownloadLevels download = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Startup/Download Levels"))).GetComponent<DownloadLevels>();
+        download.downloadComplete += () => log.Add("complete");
+        return download;
+    }
+
+    [Fact]
+    public void DownloadLevelsFetchesTheMapAndEveryUncachedBundle()
+    {
+        ClientData.DlcUrl = DlcConfig;
+        List<string> log = new List<string>();
+        DownloadLevels download = StartDownload(log);
+        InitialPackageGet get = download.GetComponent<InitialPackageGet>();
+        TestHost.StepUntil(() => download == null, 0.1f);
+        Assert.Equal(DlcConfig, get.initialUrl);
+        Assert.Equal(new[] { "complete" }, log);
+        Assert.Equal(3, download.totalBundles);
+        Assert.Equal(4, download.bundlesDownloaded);
+        Assert.False(download.dlcError);
+        Assert.False(ClientData.DlcRequired());
+        Assert.True(File.Exists(Application.persistentDataPath + "/file/AssetBundleMap.DLC.android.txt"));
+        Assert.True(AssetBundleManager.Cached("a") && AssetBundleManager.Cached("b") && AssetBundleManager.Cached("c"));
+    }
+
+    [Fact]
+    public void AFailedBundleStopsTheDownloadWithAnError()
+    {
+        ClientData.DlcUrl = DlcConfig;
+        File.Delete(dlc + "/android/1/c.android");
+        List<string> log = new List<string>();
+        DownloadLevels download = StartDownload(log);
+        TestHost.StepUntil(() => download == null, 0.1f);
+        Assert.Equal(new[] { "complete" }, log);
+        Assert.True(download.dlcError);
+        Assert.True(ClientData.DlcRequired());
+    }
+
+    [Fact]
+    public void AStalledDownloadTimesOut()
+    {
+        string url = "http://127.0.0.1:" + TestHost.FreePort() + "/";
+        HttpListener server = new HttpListener();
+        server.Prefixes.Add(url);
+        server.Start();
+        server.BeginGetContext(Serve, server);
+        ClientData.DlcUrl = url + "AssetBundleMap.DLC.android.txt";
+        File.Delete(Application.streamingAssetsPath + "/bundles/android/AssetBundleMap.SA.android.txt");
+        List<string> log = new List<string>();
+        DownloadLevels download = StartDownload(log);
+        TestHost.StepUntil(() => download.totalBundles == 1, 0.1f);
+        for (int i = 0; i < 19; i++) EngineLoop.Step(1);
+        Assert.Empty(log);
+        TestHost.StepUntil(() => download == null, 1);
+        Assert.True(download.dlcError);
+        Assert.Equal(new[] { "complete" }, log);
+        server.Close();
+    }
+
+    static void Serve(IAsyncResult result)
+    {
+        HttpListener server = (HttpListener)result.AsyncState;
+        HttpListenerContext context;
+        try { context = server.EndGetContext(result); } catch (Exception) { return; }
+        server.BeginGetContext(Serve, server);
+        if (context.Request.Url.AbsolutePath.EndsWith(".txt"))
+        {
+            byte[] map = Encoding.UTF8.GetBytes("s;DLC;1;" + H1 + ";");
+            context.Response.OutputStream.Write(map, 0, map.Length);
+            context.Response.Close();
+        }
+        else
+        {
+            context.Response.ContentLength64 = 100;
+            context.Response.OutputStream.Write(new byte[1], 0, 1);
+            context.Response.OutputStream.Flush();
+        }
+    }
+
+    [Fact]
+    public void DownloadingShowsProgressAndClosesWhenTheDownloadEnds()
+    {
+        ClientData.DlcUrl = DlcConfig;
+        List<string> log = new List<string>();
+        DownloadLevels download = StartDownload(log);
+        MenuStateMachine machine = Machine();
+        UILabel progress = machine.currentState.CurrentMenuScript.GetComponent<DownloadingAdditional>().progress;
+        HashSet<string> shown = new HashSet<string>();
+        TestHost.StepUntil(() => { shown.Add(progress.text); return SceneManager.GetActiveScene().name == "GameMap"; });
+        Assert.Contains("Checking for downloads...", shown);
+        Assert.Contains("Downloading 1 of 3", shown);
+        Assert.Equal(new[] { "complete" }, log);
+
+        ClientData.DlcComplete = false;
+        machine = Machine();
+        TestHost.StepUntil(() => machine.currentState.name == "NewDay Failed");
+    }
+
+    static MenuStateMachine Machine()
+    {
+        MenuStateMachine machine = new MenuStateMachine { menuName = "Downloading" };
+        machine.menuStates.Add("Downloading", new DownloadingState());
+        machine.menuStates.Add("NewDay Failed", new MenuState());
+        UIManager.Instance.StartMenuState(machine);
+        return machine;
     }
 }

@@ -139,6 +139,8 @@ public class DownloadLevels : MonoBehaviour
                 }
                 yield return null;
             }
+            // A bundle that failed before the loop above looked at it still counts as failed.
+            errormsg = errormsg ?? www.error;
             if (!String.IsNullOrEmpty(errormsg))
             {
                 UnityMetricsManager.LogEvent("dlc_download_bundle_fail", new Dictionary<string, string>
@@ -152,10 +154,11 @@ public class DownloadLevels : MonoBehaviour
                 // string name.
                 StopCoroutine("AssetBundleDLC");
                 lock(lockBecauseIamParanoid) {
-                    // Check destroys this object, so the coroutine ends with it and later bundles
-                    // are not awaited.
+                    // Check destroys this object at the frame's end; the coroutine ends here, so
+                    // later bundles are not awaited and DLC is not marked complete.
                     Check();
                 }
+                yield break;
             }
             else
             {
