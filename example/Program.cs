@@ -3,6 +3,7 @@
 // of standard input, "<object path> <message> [argument]", into that message sent to that object
 // (how a tap reaches a button). It ends at the end of input or when the game quits.
 using System;
+using System.IO;
 using System.Threading;
 using Servers;
 using UnityEngine;
@@ -11,6 +12,7 @@ using UnityEngine.SceneManagement;
 public static class Program
 {
 	public static GameServer server;
+	static int commandsSeen;
 
 	public static void Main()
 	{
@@ -25,8 +27,10 @@ public static class Program
 		server.Stop();
 	}
 
+	/// <summary>Starts with no saved data, against a new game server stand-in on this machine.</summary>
 	public static void Start()
 	{
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
 		server = new GameServer();
 		server.Start(FreePort());
 		ClientData.GameServerUrl = server.Url;
@@ -46,30 +50,12 @@ public static class Program
 	/// <summary>The scenes are not written: their objects are built here, as each scene holds them.</summary>
 	static void BuildScene(string scene)
 	{
-		if (scene != "GameMainMenu")
+		if (scene == "GameMainMenu")
 		{
-			return;
+			new GameObject("AssetBundleManager").AddComponent<AssetBundleManager>();
+			AssetBundleManager.Init();
+			UnityEngine.Object.Instantiate(Resources.Load("Scenes/GameMainMenu"));
 		}
-		new GameObject("AssetBundleManager").AddComponent<AssetBundleManager>();
-		AssetBundleManager.Init();
-		GameObject menu = new GameObject("MainMenu");
-		menu.SetActive(false);
-		MainMenu mainMenu = menu.AddComponent<MainMenu>();
-		mainMenu.btnPlay = Button("Play", menu);
-		mainMenu.facebookButton = Button("Facebook", menu);
-		mainMenu.spinner = new GameObject("Spinner");
-		mainMenu.spinner.transform.SetParent(menu.transform);
-		mainMenu.menuMusicName = "music_title";
-		menu.SetActive(true);
-	}
-
-	static GameObject Button(string name, GameObject parent)
-	{
-		GameObject button = new GameObject(name);
-		button.transform.SetParent(parent.transform);
-		button.AddComponent<TweenAlpha>();
-		button.AddComponent<BoxCollider>();
-		return button;
 	}
 
 	/// <summary>Runs 300 frames of 1/30 s: ten seconds of the game's time.</summary>
@@ -79,6 +65,13 @@ public static class Program
 		{
 			EngineLoop.Step(1f / 30f);
 			Thread.Sleep(1);
+		}
+		lock (server)
+		{
+			for (; commandsSeen < server.commands.Count; commandsSeen++)
+			{
+				Debug.Log("game server got " + server.commands[commandsSeen].name);
+			}
 		}
 	}
 

@@ -129,19 +129,23 @@ namespace UnityEngine
             return default(T);
         }
 
-        /// <summary>Finds an active object by name or by path ("Root/Child/Grandchild").</summary>
+        /// <summary>Finds an active object by name, or by a path ("Root/Child/Grandchild") through active objects.</summary>
         public static GameObject Find(string path)
         {
             string[] parts = path.Trim('/').Split('/');
             foreach (GameObject go in EngineLoop.Live())
             {
-                if (go.transform.parent != null || go.name != parts[0] || !go.activeInHierarchy) continue;
-                Transform t = parts.Length == 1 ? go.transform : go.transform.Find(string.Join("/", parts, 1, parts.Length - 1));
-                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                if (!go.activeInHierarchy || go.name != parts[0] || (parts.Length > 1 && go.transform.parent != null)) continue;
+                GameObject found = go;
+                for (int i = 1; found != null && i < parts.Length; i++)
+                {
+                    Transform parent = found.transform;
+                    found = null;
+                    foreach (Transform child in parent.Children())
+                        if (child.name == parts[i] && child.gameObject.activeSelf) { found = child.gameObject; break; }
+                }
+                if (found != null) return found;
             }
-            if (parts.Length == 1)
-                foreach (GameObject go in EngineLoop.Live())
-                    if (go.name == path && go.activeInHierarchy) return go;
             return null;
         }
 

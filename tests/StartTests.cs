@@ -1,0 +1,24 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[Collection("Engine")]
+public class StartTests
+{
+    [Fact]
+    public void TheGameStartsSignsInAndPlaysTheNewDay()
+    {
+        EngineLoop.Reset();
+        Program.Start();
+        Program.RunFrames();
+        Program.Tap("UIManager/Login/Scroll/Table/LoginButton OnClick");
+        Program.RunFrames();
+        Assert.True(GameObject.Find("MainMenu/Play").activeInHierarchy);
+        Program.Tap("MainMenu Play");
+        Program.RunFrames();
+        Assert.Equal(new[] { "account_create", "new_day" }, Program.server.commands.Select(c => c.name));
+        Assert.Equal("Game", SceneManager.GetActiveScene().name);
+        Program.server.Stop();
+    }
+}
