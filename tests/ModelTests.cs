@@ -23,12 +23,8 @@ public class ModelTests
 
     static GameServer StartServer()
     {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
         GameServer server = new GameServer();
-        server.Start(port);
+        server.Start(TestHost.FreePort());
         ClientData.GameServerUrl = server.Url;
         GameServerState.Instance.ClearAccountData();
         return server;

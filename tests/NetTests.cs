@@ -13,10 +13,7 @@ public class NetTests
     [Fact]
     public void SolvedexWebRequestIsServedByLocalServer()
     {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        string address = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-        probe.Stop();
+        string address = "http://127.0.0.1:" + TestHost.FreePort() + "/";
         using HttpListener server = new HttpListener();
         server.Prefixes.Add(address);
         server.Start();

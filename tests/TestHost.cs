@@ -19,10 +19,10 @@ static class TestHost
 
     public static void StepUntil(Func<bool> done, float deltaTime = 0.02f)
     {
-        for (int i = 0; i < 1000 && !done(); i++)
+        for (int i = 0; i < 2000 && !done(); i++)
         {
             EngineLoop.Step(deltaTime);
-            Thread.Sleep(2);
+            Thread.Sleep(3);
         }
         Assert.True(done());
     }

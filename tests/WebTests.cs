@@ -31,31 +31,12 @@ public class WebTests : IDisposable
         (Application.streamingAssetsPath, Application.persistentDataPath) = (shipped, saved);
     }
 
-    static int FreePort()
-    {
-        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
-    }
-
-    static void StepUntil(Func<bool> done)
-    {
-        for (int i = 0; i < 1000 && !done(); i++)
-        {
-            EngineLoop.Step(0.01f);
-            Thread.Sleep(5);
-        }
-        Assert.True(done());
-    }
-
     static string B64(string text) => Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
 
     [Fact]
     public void RequestsReachServerAndReadAnswer()
     {
-        string url = "http://127.0.0.1:" + FreePort() + "/";
+        string url = "http://127.0.0.1:" + TestHost.FreePort() + "/";
         HttpListener listener = new HttpListener();
         listener.Prefixes.Add(url);
         listener.Start();
@@ -75,7 +56,7 @@ public class WebTests : IDisposable
 
         IWebRequest got = null;
         new SOLVEDEXWebRequestFactory().Create("GET", url + "get").Send(r => got = r);
-        StepUntil(() => got != null);
+        TestHost.StepUntil(() => got != null);
         Assert.Equal(202, got.response.status);
         Assert.Equal("got GET", Encoding.UTF8.GetString(got.response.Bytes));
         Assert.Equal("yes", got.response.headers.Get("x-SERVED"));
@@ -84,7 +65,7 @@ public class WebTests : IDisposable
         post.headers.Add("Content-Type", "application/json");
         got = null;
         post.Send(r => got = r);
-        StepUntil(() => got != null);
+        TestHost.StepUntil(() => got != null);
         listener.Close();
         Assert.Equal(new[] { "GET  ", "POST application/json {\"a\":1}" }, seen);
     }
@@ -105,7 +86,7 @@ public class WebTests : IDisposable
     {
         SOLVEDEXWebRequest r = new SOLVEDEXWebRequest("GET", url);
         r.Send();
-        StepUntil(() => r.isDone);
+        TestHost.StepUntil(() => r.isDone);
         r.requestId = SOLVEDEXWeb.addRequest("GET", url, null, null, null);
         SOLVEDEXWebController.Instance.Add(r);
         return r;
@@ -121,7 +102,7 @@ public class WebTests : IDisposable
     [Fact]
     public void SweepDropsRequestsFinishedFiveMinutesBefore()
     {
-        string url = "http://127.0.0.1:" + FreePort() + "/";
+        string url = "http://127.0.0.1:" + TestHost.FreePort() + "/";
         SOLVEDEXWebRequest old = Finished(url);
         EngineLoop.Step(130);
         Assert.True(Native(old.requestId));
@@ -152,7 +133,7 @@ public class WebTests : IDisposable
         Directory.CreateDirectory(Path.Combine(save, "logs"));
         File.WriteAllText(Path.Combine(save, "logs/game.log"), "game log");
         File.WriteAllText(Path.Combine(save, "net.log"), "net log");
-        SupportServer server = new SupportServer(FreePort());
+        SupportServer server = new SupportServer(TestHost.FreePort());
         CSRSupport.SupportUrl = server.Url;
         int code = -1;
         string text = null;
@@ -163,7 +144,7 @@ public class WebTests : IDisposable
             { KeyValuePair.Create("save", "logs/game.log"), KeyValuePair.Create("save", "net.log"), KeyValuePair.Create("save", "gone.log") };
         CSRSupport.SendCSRData(v[0], v[1], v[2], v[3], v[4], v[5], v[6], v[7], v[8], v[9], v[10], v[11], v[12], files,
             new Dictionary<string, string> { { "device.txt", "manual text" } });
-        StepUntil(() => code >= 0);
+        TestHost.StepUntil(() => code >= 0);
         server.Stop();
 
         Assert.Equal(200, code);
