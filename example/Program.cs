@@ -25,6 +25,7 @@ public static class Program
 			RunFrames();
 		}
 		server.Stop();
+		Directory.Delete(Application.persistentDataPath, true);
 	}
 
 	/// <summary>Starts with no saved data, against a new game server stand-in on this machine.</summary>
