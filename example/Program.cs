@@ -39,7 +39,7 @@ public static class Program
 		SceneManager.LoadScene("GameMainMenu");
 	}
 
-	static int FreePort()
+	public static int FreePort()
 	{
 		System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
 		probe.Start();
@@ -65,7 +65,7 @@ public static class Program
 		for (int i = 0; i < 300 && !Application.isQuitting; i++)
 		{
 			EngineLoop.Step(1f / 30f);
-			Thread.Sleep(1);
+			Thread.Sleep(3);
 		}
 		lock (server)
 		{

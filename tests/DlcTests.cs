@@ -13,7 +13,7 @@ public class DlcTests : IDisposable
 {
     const string H1 = "0123456789abcdef0123456789abcdef", H2 = "fedcba9876543210fedcba9876543210";
     readonly string root = Path.Combine(Path.GetTempPath(), "dlc-" + Guid.NewGuid().ToString("N"));
-    readonly string dlc;
+    readonly string dlc, saved = Application.persistentDataPath;
 
     public DlcTests()
     {
@@ -34,7 +34,7 @@ public class DlcTests : IDisposable
 
     public void Dispose()
     {
-        Application.persistentDataPath = null;
+        Application.persistentDataPath = saved;
         Application.streamingAssetsPath = null;
         ClientData.DlcUrl = null;
         Directory.Delete(root, true);
@@ -149,7 +149,7 @@ public class DlcTests : IDisposable
     [Fact]
     public void AStalledDownloadTimesOut()
     {
-        string url = "http://127.0.0.1:" + TestHost.FreePort() + "/";
+        string url = "http://127.0.0.1:" + Program.FreePort() + "/";
         HttpListener server = new HttpListener();
         server.Prefixes.Add(url);
         server.Start();

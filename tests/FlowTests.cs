@@ -20,7 +20,7 @@ public class FlowTests : IDisposable
     {
         EngineLoop.Reset();
         Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
-        server.Start(TestHost.FreePort());
+        server.Start(Program.FreePort());
         ClientData.GameServerUrl = server.Url;
         ClientData.DlcUrl = null;
         AssetBundleManager.DlcConfigUrl = null;

@@ -24,7 +24,7 @@ public class ModelTests
     static GameServer StartServer()
     {
         GameServer server = new GameServer();
-        server.Start(TestHost.FreePort());
+        server.Start(Program.FreePort());
         ClientData.GameServerUrl = server.Url;
         GameServerState.Instance.ClearAccountData();
         return server;

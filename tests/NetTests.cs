@@ -13,7 +13,7 @@ public class NetTests
     [Fact]
     public void SolvedexWebRequestIsServedByLocalServer()
     {
-        string address = "http://127.0.0.1:" + TestHost.FreePort() + "/";
+        string address = "http://127.0.0.1:" + Program.FreePort() + "/";
         using HttpListener server = new HttpListener();
         server.Prefixes.Add(address);
         server.Start();

@@ -18,7 +18,7 @@ public class SignInTests : IDisposable
     {
         EngineLoop.Reset();
         Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
-        server.Start(TestHost.FreePort());
+        server.Start(Program.FreePort());
         ClientData.GameServerUrl = server.Url;
         ClientData.DlcUrl = null;
         PlayGamesPlatform.devicePlayerId = "p1";

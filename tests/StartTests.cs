@@ -1,4 +1,5 @@
 using System.Linq;
+using com.rentalia.game;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -10,6 +11,7 @@ public class StartTests
     public void TheGameStartsSignsInAndPlaysTheNewDay()
     {
         EngineLoop.Reset();
+        GameServerState.Instance.ClearAccountData();
         Program.Start();
         Program.RunFrames();
         Program.Tap("UIManager/Login/Scroll/Table/LoginButton OnClick");
@@ -20,5 +22,6 @@ public class StartTests
         Assert.Equal(new[] { "account_create", "new_day" }, Program.server.commands.Select(c => c.name));
         Assert.Equal("Game", SceneManager.GetActiveScene().name);
         Program.server.Stop();
+        System.IO.Directory.Delete(Application.persistentDataPath, true);
     }
 }

@@ -1,20 +1,18 @@
 using System;
-using System.Net;
-using System.Net.Sockets;
+using System.IO;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using UnityEngine;
 using Xunit;
 
-/// <summary>What the tests do in the engine host's place: free ports, and frames until something is done.</summary>
+/// <summary>What the tests do in the engine host's place: a save folder, and frames until something is done.</summary>
 static class TestHost
 {
-    public static int FreePort()
+    /// <summary>Every test run saves under a new folder, so no run reads another's save.</summary>
+    [ModuleInitializer]
+    internal static void NewSaveFolder()
     {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
+        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
     }
 
     public static void StepUntil(Func<bool> done, float deltaTime = 0.02f)

@@ -36,7 +36,7 @@ public class WebTests : IDisposable
     [Fact]
     public void RequestsReachServerAndReadAnswer()
     {
-        string url = "http://127.0.0.1:" + TestHost.FreePort() + "/";
+        string url = "http://127.0.0.1:" + Program.FreePort() + "/";
         HttpListener listener = new HttpListener();
         listener.Prefixes.Add(url);
         listener.Start();
@@ -102,7 +102,7 @@ public class WebTests : IDisposable
     [Fact]
     public void SweepDropsRequestsFinishedFiveMinutesBefore()
     {
-        string url = "http://127.0.0.1:" + TestHost.FreePort() + "/";
+        string url = "http://127.0.0.1:" + Program.FreePort() + "/";
         SOLVEDEXWebRequest old = Finished(url);
         EngineLoop.Step(130);
         Assert.True(Native(old.requestId));
@@ -133,7 +133,7 @@ public class WebTests : IDisposable
         Directory.CreateDirectory(Path.Combine(save, "logs"));
         File.WriteAllText(Path.Combine(save, "logs/game.log"), "game log");
         File.WriteAllText(Path.Combine(save, "net.log"), "net log");
-        SupportServer server = new SupportServer(TestHost.FreePort());
+        SupportServer server = new SupportServer(Program.FreePort());
         CSRSupport.SupportUrl = server.Url;
         int code = -1;
         string text = null;

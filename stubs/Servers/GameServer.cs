@@ -2,16 +2,13 @@
 // POST /<command name> with its JSON and answers a JSON array of response entries
 // ({"type": 1, ...} for ok, {"type": 2, "errorId", "errorMsg"} for an error).
 using System.Collections.Generic;
-using System.IO;
 using System.Net;
-using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
-using System.Threading;
 
 namespace Servers
 {
-	public class GameServer
+	public class GameServer : LocalServer
 	{
 		public const int ERROR_UNKNOWN_COMMAND = 1;
 		public const int ERROR_NO_ACCOUNT = 2;
@@ -46,20 +43,10 @@ namespace Servers
 		public string updateUrl;
 		public string Url { get; private set; }
 
-		HttpListener listener;
-
 		public void Start(int port)
 		{
 			Url = "http://127.0.0.1:" + port;
-			listener = new HttpListener();
-			listener.Prefixes.Add(Url + "/");
-			listener.Start();
-			new Thread(Serve) { IsBackground = true }.Start();
-		}
-
-		public void Stop()
-		{
-			listener.Close();
+			Listen(port);
 		}
 
 		public Account AddAccount()
@@ -72,26 +59,13 @@ namespace Servers
 			}
 		}
 
-		void Serve()
+		protected override string Answer(HttpListenerRequest request, string body)
 		{
-			while (listener.IsListening)
+			lock (this)
 			{
-				HttpListenerContext context;
-				try { context = listener.GetContext(); }
-				catch (HttpListenerException) { return; }
-				catch (System.ObjectDisposedException) { return; }
-				string body = new StreamReader(context.Request.InputStream).ReadToEnd();
-				string answer;
-				lock (this)
-				{
-					Command command = new Command { name = context.Request.Url.AbsolutePath.Trim('/'), account = context.Request.Headers["Account"], json = JsonNode.Parse(body) };
-					commands.Add(command);
-					answer = JsonSerializer.Serialize(new[] { Answer(command, accounts.Find(a => a.id == command.account)) });
-				}
-				byte[] bytes = Encoding.UTF8.GetBytes(answer);
-				context.Response.ContentType = "application/json";
-				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-				context.Response.Close();
+				Command command = new Command { name = request.Url.AbsolutePath.Trim('/'), account = request.Headers["Account"], json = JsonNode.Parse(body) };
+				commands.Add(command);
+				return JsonSerializer.Serialize(new[] { Answer(command, accounts.Find(a => a.id == command.account)) });
 			}
 		}
 
