@@ -1,9 +1,12 @@
-// Stand-in for UnityEngine.AsyncOperation: a coroutine waits on it until isDone.
+// Stand-in for UnityEngine.AsyncOperation: a coroutine waits on it until isDone, which a background
+// task may set.
 namespace UnityEngine
 {
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone { get; internal set; }
+        volatile bool done;
+
+        public bool isDone { get { return done; } internal set { done = value; } }
         public float progress { get { return isDone ? 1 : 0; } }
     }
 }

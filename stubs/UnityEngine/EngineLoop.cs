@@ -45,6 +45,7 @@ namespace UnityEngine
             Time.deltaTime = deltaTime;
             Time.time += deltaTime;
             Time.frameCount++;
+            SceneManagement.SceneManager.LoadPending();
             foreach (MonoBehaviour mb in Scripts())
             {
                 if (mb.started || mb.destroyed) continue;

@@ -129,13 +129,13 @@ namespace UnityEngine
             return default(T);
         }
 
-        /// <summary>Finds an active object by name, or by a path ("Root/Child/Grandchild") through active objects.</summary>
+        /// <summary>Finds an active object by name, or by a path ("Parent/Child") through active objects; a leading "/" starts at a root.</summary>
         public static GameObject Find(string path)
         {
-            string[] parts = path.Trim('/').Split('/');
+            string[] parts = path.TrimStart('/').Split('/');
             foreach (GameObject go in EngineLoop.Live())
             {
-                if (!go.activeInHierarchy || go.name != parts[0] || (parts.Length > 1 && go.transform.parent != null)) continue;
+                if (!go.activeInHierarchy || go.name != parts[0] || (path.StartsWith("/") && go.transform.parent != null)) continue;
                 GameObject found = go;
                 for (int i = 1; found != null && i < parts.Length; i++)
                 {
@@ -169,7 +169,7 @@ namespace UnityEngine
         internal void RemoveComponentNow(Component c)
         {
             if (c.destroyed) return;
-            c.Sleep();
+            if (activeInHierarchy) c.Sleep();
             c.Destroyed();
             components.Remove(c);
         }

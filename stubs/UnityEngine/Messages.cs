@@ -9,20 +9,19 @@ namespace UnityEngine
     internal static class Messages
     {
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-        static readonly Dictionary<string, MethodInfo[]> cache = new Dictionary<string, MethodInfo[]>();
+        static readonly Dictionary<(Type, string), MethodInfo[]> cache = new Dictionary<(Type, string), MethodInfo[]>();
 
         static MethodInfo[] Find(Type type, string name)
         {
-            string key = type.AssemblyQualifiedName + ":" + name;
             MethodInfo[] found;
-            if (cache.TryGetValue(key, out found)) return found;
+            if (cache.TryGetValue((type, name), out found)) return found;
             List<MethodInfo> list = new List<MethodInfo>();
             HashSet<string> seen = new HashSet<string>();
             for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (MethodInfo m in t.GetMethods(Flags))
                     if (m.Name == name && seen.Add(m.GetBaseDefinition().ToString())) list.Add(m);
             found = list.ToArray();
-            cache[key] = found;
+            cache[(type, name)] = found;
             return found;
         }
 
