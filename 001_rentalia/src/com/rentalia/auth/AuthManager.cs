@@ -26,7 +26,6 @@ namespace com.rentalia.auth
 		private bool waitingForDefaultLogin;
 		private bool waitingForUserInput;
 		private GameObject loginPrompt;
-		private IWebRequestFactory webRequestFactory = new SOLVEDEXWebRequestFactory();
 
 		public bool isAuthenticated()
 		{
@@ -151,7 +150,7 @@ namespace com.rentalia.auth
 			string[] login = platformLogin(response);
 			if (response == UserLoginResponse.CREATE_NEW)
 			{
-				StartCoroutine(SignIn("account_create", new JsonBuilderFactory().createObjectBuilder(), null));
+				StartCoroutine(SignIn("account_create", GameServerStateBase.getJsonFactory().createObjectBuilder(), null));
 			}
 			else if (response == UserLoginResponse.CONTINUE_ANON)
 			{
@@ -173,12 +172,12 @@ namespace com.rentalia.auth
 
 		private JsonObjectBuilder AccountJson(AccountInfo account)
 		{
-			return new JsonBuilderFactory().createObjectBuilder().add("user_id", account.userId).add("secret", account.secret);
+			return GameServerStateBase.getJsonFactory().createObjectBuilder().add("user_id", account.userId).add("secret", account.secret);
 		}
 
 		private JsonObjectBuilder LoginJson(string[] login)
 		{
-			return new JsonBuilderFactory().createObjectBuilder().add("platform", login[0]).add("platform_id", login[1]);
+			return GameServerStateBase.getJsonFactory().createObjectBuilder().add("platform", login[0]).add("platform_id", login[1]);
 		}
 
 		/// <summary>
@@ -258,13 +257,15 @@ namespace com.rentalia.auth
 		/// </summary>
 		private IEnumerator Send(string command, JsonObjectBuilder json, Action<JsonObject> done)
 		{
-			IWebRequest request = webRequestFactory.Create("POST", ClientData.GameServerUrl + "/" + command, Encoding.UTF8.GetBytes(json.build().toString()));
-			request.headers.Add("Content-Type", "application/json");
-			yield return request.Send();
-			if (request.exception == null && request.response != null && request.response.status == 200)
+			bool answered = false;
+			GameServerState.Instance.send(command, json.build().toString(), false, delegate(JsonArray entries)
 			{
-				JsonArray entries = JsonReader.createReader(Encoding.UTF8.GetString(request.response.Bytes)).readArray();
-				done(entries.size() > 0 ? entries.getJsonObject(0) : null);
+				done(entries != null && entries.size() > 0 ? entries.getJsonObject(0) : null);
+				answered = true;
+			});
+			while (!answered)
+			{
+				yield return null;
 			}
 		}
 

@@ -73,7 +73,7 @@ namespace com.rentalia.game
 			ServerCommand command = unprocessedCommands[0];
 			send(command.commandName(), command.buildJson().build().toString(), !(command is UnauthenticatedServerCommand), delegate(JsonArray answer)
 			{
-				if (answer == null)
+				if (failed(answer))
 				{
 					requestComplete(false);
 					return;
@@ -109,7 +109,7 @@ namespace com.rentalia.game
 
 		/// <summary>
 		/// Posts the JSON to the game server and hands back the answer's entries, or null when the
-		/// request failed or the server answered with an error.
+		/// request failed.
 		/// </summary>
 		internal void send(string name, string json, bool withAccount, Action<JsonArray> onAnswer)
 		{
@@ -121,19 +121,22 @@ namespace com.rentalia.game
 			}
 			request.Send(delegate(IWebRequest done)
 			{
-				onAnswer(readAnswer(done));
+				if (done.exception != null || done.response.status != 200)
+				{
+					SOLVEDEXDebug.LogError("Game server request failed");
+					onAnswer(null);
+					return;
+				}
+				onAnswer(JsonReader.createReader(Encoding.UTF8.GetString(done.response.Bytes)).readArray());
 			});
 		}
 
-		private JsonArray readAnswer(IWebRequest done)
+		/// <summary>
+		/// True when there is no answer or the server answered with an error entry.
+		/// </summary>
+		internal static bool failed(JsonArray answer)
 		{
-			if (done.exception != null || done.response.status != 200)
-			{
-				SOLVEDEXDebug.LogError("Game server request failed");
-				return null;
-			}
-			JsonArray answer = JsonReader.createReader(Encoding.UTF8.GetString(done.response.Bytes)).readArray();
-			for (int i = 0; i < answer.size(); ++i)
+			for (int i = 0; answer != null && i < answer.size(); ++i)
 			{
 				JsonObject entry = answer.getJsonObject(i);
 				if (entry.getInt(ResponseData.RESPONSE_TYPE_KEY) == ResponseID.RESPONSE_ERROR)
@@ -141,10 +144,10 @@ namespace com.rentalia.game
 					ResponseError error = new ResponseError();
 					error.fromJson(entry);
 					SOLVEDEXDebug.LogError("Game server error " + error.errorId + ": " + error.message);
-					return null;
+					return true;
 				}
 			}
-			return answer;
+			return answer == null;
 		}
 	}
 }

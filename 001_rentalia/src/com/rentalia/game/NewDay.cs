@@ -26,14 +26,15 @@ namespace com.rentalia.game
 			json.add(ServerTime.TIME_KEY, NowTime().getLong());
 			state.send("new_day", json.build().toString(), true, delegate(JsonArray answer)
 			{
-				if (answer != null)
+				bool success = !GameServerState.failed(answer);
+				if (success)
 				{
 					JsonObject day = answer.getJsonObject(0);
 					PlayerStats.Diamonds = day.getJsonNumber("diamonds").longValue();
 					state.forceUpdate = day.containsKey("update_url");
 					state.updateClientURL = state.forceUpdate ? day.getString("update_url") : null;
 				}
-				state.requestComplete(answer != null);
+				state.requestComplete(success);
 			});
 		}
 	}
