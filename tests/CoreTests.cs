@@ -137,4 +137,31 @@ public class CoreEngineTests
         go.SendMessage("onLogoutError", "");
         Assert.Equal("SHHFCOE", raised);
     }
+
+    [Fact]
+    public void GlobeMovesEveryThirdFrameAndSleepsAndWakes()
+    {
+        EngineLoop.Reset();
+        GameObject go = new GameObject("Globe");
+        Animator animator = go.AddComponent<Animator>();
+        go.transform.localPosition = new Vector3(1, 0, 0);
+        go.transform.localRotation = new Quaternion(0, 0, 0.6f, 0.8f);
+        Globe globe = go.AddComponent<Globe>();
+        animator.Play("Idle");
+        EngineLoop.Step(0.1f);
+        EngineLoop.Step(0.1f);
+        Assert.Equal(1, go.transform.localPosition.x);
+        EngineLoop.Step(0.1f);
+        Assert.Equal(2, go.transform.localPosition.x);
+        Assert.Equal(0.96f, go.transform.localRotation.z, 3);
+
+        globe.Sleep();
+        globe.WakeUp(1);
+        for (int i = 0; i < 3; i++) EngineLoop.Step(0.1f);
+        Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Sleep"));
+        Assert.Equal(3, go.transform.localPosition.x);
+        Assert.Equal(0.96f, go.transform.localRotation.z, 3);
+        for (int i = 0; i < 8; i++) EngineLoop.Step(0.1f);
+        Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Wake Up"));
+    }
 }

@@ -20,7 +20,6 @@ public class DlcTests : IDisposable
         EngineLoop.Reset();
         Application.persistentDataPath = Path.Combine(root, "save");
         Application.streamingAssetsPath = Path.Combine(root, "streaming");
-        Caching.cachePath = null;
         dlc = Path.Combine(root, "dlc");
         AssetBundleManager.DlcConfigUrl = null;
         ClientData.DlcUrl = null;

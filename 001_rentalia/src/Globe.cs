@@ -38,12 +38,15 @@ public class Globe : MonoBehaviour {
 	}
 
 	public void Sleep(){
+		globeAnimator.Play("Sleep");
 	}
 
 	public void WakeUp(){
+		globeAnimator.Play("Wake Up");
 	}
 
 	public void WakeUp(float time){
+		StartCoroutine(WaitWakeUp(time));
 	}
 
 	IEnumerator WaitWakeUp(float time){

@@ -15,7 +15,6 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
         public GameObject gameObject { get { return this; } }
-        public string tag { get; set; }
 
         public GameObject() : this("New Game Object") { }
 
@@ -90,14 +89,6 @@ namespace UnityEngine
             foreach (Component c in components)
                 if (type.IsInstanceOfType(c) && !c.destroyed) return c;
             return null;
-        }
-
-        public T[] GetComponents<T>()
-        {
-            List<T> found = new List<T>();
-            foreach (Component c in components)
-                if (c is T && !c.destroyed) found.Add((T)(object)c);
-            return found.ToArray();
         }
 
         public T GetComponentInChildren<T>()

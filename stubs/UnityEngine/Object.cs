@@ -94,11 +94,6 @@ namespace UnityEngine
             throw new NotSupportedException("Instantiate of " + original);
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Instantiate((Object)original);
-        }
-
         public static T FindObjectOfType<T>() where T : Object
         {
             return (T)FindObjectOfType(typeof(T));

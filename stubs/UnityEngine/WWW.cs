@@ -94,9 +94,6 @@ namespace UnityEngine
 
     public static class Caching
     {
-        // The cache folder; by default "Cache" under Application.persistentDataPath.
-        public static string cachePath;
-
         public static bool IsVersionCached(string url, Hash128 hash)
         {
             return File.Exists(FileFor(url, hash));
@@ -105,7 +102,7 @@ namespace UnityEngine
         internal static string FileFor(string url, Hash128 hash)
         {
             string key = Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(url))) + "_" + hash;
-            return Path.Combine(cachePath ?? Path.Combine(Application.persistentDataPath, "Cache"), key);
+            return Path.Combine(Application.persistentDataPath, "Cache", key);
         }
     }
 
