@@ -11,7 +11,7 @@ using Xunit;
 public class NetTests
 {
     [Fact]
-    public void SolvedexWebRequestIsServedByLocalServer()
+    public async Task SolvedexWebRequestIsServedByLocalServer()
     {
         string address = "http://127.0.0.1:" + Program.FreePort() + "/";
         using HttpListener server = new HttpListener();
@@ -28,13 +28,13 @@ public class NetTests
 
         long id = SOLVEDEXWeb.addRequest("GET", address, null, new[] { "X-Client" }, new[] { "test" });
         SOLVEDEXWeb.startRequest(id);
-        while (!SOLVEDEXWeb.isRequestDone(id))
+        for (int i = 0; i < 2000 && !SOLVEDEXWeb.isRequestDone(id); i++)
             Thread.Sleep(5);
 
         Assert.Equal(200, SOLVEDEXWeb.getRequestStatus(id));
         Assert.Equal("served body", SOLVEDEXWeb.getRequestData(id));
         Assert.Equal("yes", SOLVEDEXWeb.getRequestHeader(id, "X-Served"));
-        Assert.Equal("test", served.Result);
+        Assert.Equal("test", await served);
         SOLVEDEXWeb.removeRequest(id);
         Assert.True(SOLVEDEXWeb.isRequestDone(-1));
         Assert.Equal(0, SOLVEDEXWeb.getRequestStatus(-1));

@@ -176,7 +176,7 @@ public class SignInTests : IDisposable
         Assert.False(AuthManager.Instance.isAuthenticated());
         Confirm();
         Assert.NotNull(Object.FindObjectOfType<LoginPopup>());
-        Assert.Equal(1, server.logins.Count);
+        Assert.Single(server.logins);
     }
 
     static MainMenu OpenMainMenu()
