@@ -54,6 +54,7 @@ public static class Program
 		if (scene == "GameMainMenu")
 		{
 			new GameObject("AssetBundleManager").AddComponent<AssetBundleManager>();
+			new GameObject("LWAManager").AddComponent<LWAManager>();
 			AssetBundleManager.Init();
 			UnityEngine.Object.Instantiate(Resources.Load("Scenes/GameMainMenu"));
 		}

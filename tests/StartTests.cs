@@ -14,6 +14,10 @@ public class StartTests
         GameServerState.Instance.ClearAccountData();
         Program.Start();
         Program.RunFrames();
+        bool cancelled = false;
+        LWAManager.AuthCancelled += () => cancelled = true;
+        Program.Tap("LWAManager onCancel x");
+        Assert.True(cancelled);
         Program.Tap("UIManager/Login/Scroll/Table/LoginButton OnClick");
         Program.RunFrames();
         Assert.True(GameObject.Find("MainMenu/Play").activeInHierarchy);
