@@ -134,16 +134,19 @@ public class FlowTests : IDisposable
         GameServerState.Instance.commandExecute(new GameAddDiamonds(1, NewDay.NowTime()));
         Assert.True(SecureStorage.hasProperties("accountInfo"));
         OpenCheat().WipeSaveData();
+        TestHost.StepUntil(() => Scene() == "GameMainMenu");
+        Assert.Equal(new[] { "add_diamonds", "wipe_save_data" }, server.commands.Skip(1).Select(c => c.name));
+        Assert.Equal(0, server.accounts[0].diamonds);
         Assert.False(AuthManager.Instance.isAuthenticated());
         Assert.False(SecureStorage.hasProperties("accountInfo"));
         Assert.False(GameServerState.Instance.hasUnprocessedCommands());
         Assert.Equal(0, PlayerStats.Diamonds);
-        TestHost.StepUntil(() => Scene() == "GameMainMenu");
     }
 
     void Launch(bool replace = true) { NewDayPopupMachine.LaunchNewDay(() => successes++, replace); }
 
-    static NewDayPopupState NewDayState() { return (NewDayPopupState)Top().menuState.machine.menuStates["NewDay"]; }
+    /// <summary>Taps a button of the shown view: the message goes to the view's object.</summary>
+    static void Press(string button) { Top().SendMessage(button); }
 
     [Fact]
     public void NewDaySendsPendingCommandsFirstThenPlaysOrDownloads()

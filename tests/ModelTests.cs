@@ -175,10 +175,11 @@ public class ModelTests
         Action<ServerCommand> seen = c => executed = c;
         GameServerState.Instance.OnCommandExecuted += seen;
         GameServerState.Instance.commandExecute(token);
-        GameServerState.Instance.OnCommandExecuted -= seen;
-        Assert.Same(token, executed);
+        Assert.Null(executed);
         Assert.True(GameServerState.Instance.hasUnprocessedCommands());
         Assert.True(Request(GameServerState.Instance.processUnprocessedCommands));
+        GameServerState.Instance.OnCommandExecuted -= seen;
+        Assert.Same(token, executed);
         Assert.False(GameServerState.Instance.hasUnprocessedCommands());
         Assert.Equal("tok", (string)server.commands.Single(c => c.name == "notification_token").json["notification_token"]);
 

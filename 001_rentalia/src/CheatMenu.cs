@@ -219,6 +219,7 @@ public class CheatMenu : MenuScript
 	{
 		com.rentalia.game.GameServerState.Instance.OnCommandExecuted += RequestComplete;
 		com.rentalia.game.GameServerState.Instance.commandExecute(new com.rentalia.shared.command.GameWipeSaveData(com.rentalia.game.NewDay.NowTime()));
+		com.rentalia.game.GameServerState.Instance.processUnprocessedCommands();
 	}
 
 	public void UnlockAllStickers()

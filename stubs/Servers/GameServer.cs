@@ -85,6 +85,10 @@ namespace Servers
 					ok["diamonds"] = account.diamonds;
 					if (updateUrl != null) ok["update_url"] = updateUrl;
 					return ok;
+				case "wipe_save_data":
+					if (account == null) return Error(ERROR_NO_ACCOUNT, "no account");
+					account.diamonds = 0;
+					return ok;
 			}
 			return AccountAnswer(command.name, command.json) ?? Error(ERROR_UNKNOWN_COMMAND, "unknown command " + command.name);
 		}

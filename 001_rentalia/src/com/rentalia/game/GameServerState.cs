@@ -48,10 +48,6 @@ namespace com.rentalia.game
 		{
 			command.internalProcess(player, null);
 			unprocessedCommands.Add(command);
-			if (OnCommandExecuted != null)
-			{
-				OnCommandExecuted(command);
-			}
 		}
 
 		public bool hasUnprocessedCommands()
@@ -79,6 +75,10 @@ namespace com.rentalia.game
 					return;
 				}
 				unprocessedCommands.Remove(command);
+				if (OnCommandExecuted != null)
+				{
+					OnCommandExecuted(command);
+				}
 				processUnprocessedCommands();
 			});
 		}
