@@ -178,12 +178,12 @@ public class FlowTests : IDisposable
         TestHost.StepUntil(() => State() == "NewDay Failed");
         SignIn();
         server.updateUrl = "http://127.0.0.1/update";
-        NewDayState().Retry();
+        Press("Retry");
         TestHost.StepUntil(() => State() == "Update Client");
-        NewDayState().UpdateClient();
+        Press("UpdateClient");
         Assert.Equal(new[] { server.updateUrl }, Application.openedURLs);
         Assert.Equal("Update Client", State());
-        NewDayState().Cancel();
+        Press("Cancel");
         EngineLoop.Step(0.05f);
         Assert.Null(State());
         Assert.Null(NewDayPopupState.onSuccess);
@@ -200,13 +200,13 @@ public class FlowTests : IDisposable
         AssetBundleManager.DlcConfigUrl = new Uri(ClientData.DlcUrl);
         Launch();
         TestHost.StepUntil(() => State() == "NewDay Failed");
-        NewDayState().RetryDLC();
+        Press("RetryDLC");
         Assert.Equal("Downloading", State());
         TestHost.StepUntil(() => State() == "NewDay Failed");
 
         File.WriteAllText(config, "");
         new GameObject("AssetBundleManager").AddComponent<AssetBundleManager>();
-        NewDayState().RetryDLC();
+        Press("RetryDLC");
         TestHost.StepUntil(() => Scene() == "GameMap");
         Assert.False(ClientData.DlcRequired());
         Assert.Equal(1, successes);
