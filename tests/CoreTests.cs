@@ -39,6 +39,9 @@ public class CoreTests
         Assert.Equal("v", o.getJsonObject("o").getString("k"));
         Assert.Equal("y", o.getJsonArray("a").getJsonObject(1).getString("z"));
         Assert.Equal(4, JsonReader.createReader("[3,4]").readArray().getInt(1));
+        JsonArray rows = JsonReader.createReader("[[2,\"b\"],[1,\"c\"],[3,\"a\"]]").readArray();
+        rows.sort(1);
+        Assert.Equal("[[3,\"a\"],[2,\"b\"],[1,\"c\"]]", rows.toString());
 
         JsonBuilderFactory f = new JsonBuilderFactory();
         JsonObjectBuilder inner = f.createObjectBuilder().add("k", "v");
@@ -139,7 +142,7 @@ public class CoreEngineTests
     }
 
     [Fact]
-    public void GlobeMovesEveryThirdFrameAndSleepsAndWakes()
+    public void GlobeResetsEveryThirdFrameAndSleepsAndWakes()
     {
         EngineLoop.Reset();
         GameObject go = new GameObject("Globe");
@@ -148,19 +151,23 @@ public class CoreEngineTests
         go.transform.localRotation = new Quaternion(0, 0, 0.6f, 0.8f);
         Globe globe = go.AddComponent<Globe>();
         animator.Play("Idle");
+        go.transform.localPosition = new Vector3(5, 0, 0);
+        go.transform.localRotation = new Quaternion(0, 0, 0, 1);
         EngineLoop.Step(0.1f);
+        EngineLoop.Step(0.1f);
+        Assert.Equal(5, go.transform.localPosition.x);
         EngineLoop.Step(0.1f);
         Assert.Equal(1, go.transform.localPosition.x);
-        EngineLoop.Step(0.1f);
-        Assert.Equal(2, go.transform.localPosition.x);
-        Assert.Equal(0.96f, go.transform.localRotation.z, 3);
+        Assert.Equal(0.6f, go.transform.localRotation.z, 3);
 
         globe.Sleep();
         globe.WakeUp(1);
+        go.transform.localPosition = new Vector3(5, 0, 0);
+        go.transform.localRotation = new Quaternion(0, 0, 0, 1);
         for (int i = 0; i < 3; i++) EngineLoop.Step(0.1f);
         Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Sleep"));
-        Assert.Equal(3, go.transform.localPosition.x);
-        Assert.Equal(0.96f, go.transform.localRotation.z, 3);
+        Assert.Equal(1, go.transform.localPosition.x);
+        Assert.Equal(0, go.transform.localRotation.z, 3);
         for (int i = 0; i < 8; i++) EngineLoop.Step(0.1f);
         Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Wake Up"));
     }

@@ -104,6 +104,14 @@ public class DlcTests : IDisposable
         Assert.Null(www.assetBundle);
         TestHost.StepUntil(() => AssetBundleManager.Cached("c", 2));
         Assert.Null(AssetBundleManager.GetAssetBundle("missing"));
+
+        AssetBundleManager.AddAssetBundles("d;DLC;5;" + H1 + ";");
+        BundleLoader failed = AssetBundleManager.GetAssetBundle("d"), held = AssetBundleManager.GetAssetBundle("c");
+        TestHost.StepUntil(() => failed.www.isDone && held.www.isDone);
+        UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<AssetBundleManager>().gameObject);
+        EngineLoop.Step(0.01f);
+        Assert.Empty(EngineLoop.exceptions);
+        Assert.Null(held.www.assetBundle);
     }
 
     static DownloadLevels StartDownload(List<string> log)

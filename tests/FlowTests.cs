@@ -171,6 +171,25 @@ public class FlowTests : IDisposable
         Assert.Equal(Localization.Get("CALCULATING_REQUIRED_ASSETS"), Object.FindObjectOfType<DownloadingAdditional>().progress.text);
     }
 
+    static System.Collections.IEnumerator DownloaderNextFrame()
+    {
+        yield return null;
+        Object.Instantiate(Resources.Load("Prefabs/Startup/Download Levels"));
+    }
+
+    [Fact]
+    public void NewDayWaitsAFrameForTheDownloader()
+    {
+        SignIn();
+        ClientData.DlcUrl = "file:///dlc.txt";
+        GameServerState.CommandRequestCompleteHandler made = args => UIManager.Instance.StartCoroutine(DownloaderNextFrame());
+        GameServerState.Instance.CommandRequestComplete += made;
+        Launch();
+        TestHost.StepUntil(() => State() == "Downloading" || State() == "NewDay Failed");
+        GameServerState.Instance.CommandRequestComplete -= made;
+        Assert.Equal("Downloading", State());
+    }
+
     [Fact]
     public void NewDayFailureRetriesUpdatesOrCancels()
     {

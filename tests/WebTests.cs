@@ -107,9 +107,9 @@ public class WebTests : IDisposable
         EngineLoop.Step(130);
         Assert.True(Native(old.requestId));
         EngineLoop.Step(270);
+        Assert.False(Native(old.requestId));
         UnityEngine.Object.Destroy(SOLVEDEXWebController.Instance.gameObject);
         EngineLoop.Step(0.01f);
-        Assert.False(Native(old.requestId));
 
         old.requestId = SOLVEDEXWeb.addRequest("GET", url, null, null, null);
         SOLVEDEXWebRequest fresh = Finished(url);

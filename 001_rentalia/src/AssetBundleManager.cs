@@ -53,7 +53,8 @@ public class AssetBundleManager : MonoBehaviour
     {
         foreach (var bundle in loadedBundles.Values)
         {
-            bundle.www.assetBundle.Unload(true);
+            if (string.IsNullOrEmpty(bundle.www.error))
+                bundle.www.assetBundle.Unload(true);
             bundle.www.Dispose();
         }
 
@@ -81,6 +82,7 @@ public class AssetBundleManager : MonoBehaviour
             {
                 var reader = new StreamReader(assetBundleMapFile);
                 bundleMapContent = reader.ReadToEnd();
+                reader.Close();
                 if (!string.IsNullOrEmpty(bundleMapContent))
                     AddAssetBundles(bundleMapContent);
             }
@@ -92,6 +94,7 @@ public class AssetBundleManager : MonoBehaviour
             {
                 var dlcreader = new StreamReader(assetBundleMapFile);
                 dlcbundleMapContent = dlcreader.ReadToEnd();
+                dlcreader.Close();
                 if (!string.IsNullOrEmpty(dlcbundleMapContent))
                     AddAssetBundles(dlcbundleMapContent);
             }
@@ -266,8 +269,8 @@ public class AssetBundleManager : MonoBehaviour
                     if (string.IsNullOrEmpty(bundle.www.error))
                     {
                         bundle.www.assetBundle.Unload(unloadAll);
-                        bundle.www.Dispose();
                     }
+                    bundle.www.Dispose();
 
                     instance.loadedBundles.Remove(bundle.name);
                     if (instance.tempDB.ContainsKey(bundle.name))

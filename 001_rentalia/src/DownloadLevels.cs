@@ -181,10 +181,10 @@ public class DownloadLevels : MonoBehaviour
 
     private void Check()
     {
-        // Only the first Check changes the log, and only from "Started"; an error path also ends
-        // as "Success".
+        // Only the first Check changes the log, and only from "Started"; an error path ends as
+        // "Failed".
         if (downloadLog == "Started") {
-            downloadLog = "Success";
+            downloadLog = dlcError ? "Failed" : "Success";
         }
         if (downloadComplete != null)
         {

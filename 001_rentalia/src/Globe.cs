@@ -26,14 +26,14 @@ public class Globe : MonoBehaviour {
 		tickCount=0;
 		// Only base layer 0 is checked. States on other animator layers never move the globe.
 		if(globeAnimator.GetCurrentAnimatorStateInfo(0).IsName("Idle")){
-			transform.localPosition += startPos;
-			transform.localRotation*=startRot;
+			transform.localPosition = startPos;
+			transform.localRotation=startRot;
 		}
 		if(globeAnimator.GetCurrentAnimatorStateInfo(0).IsName("Wake Up")){
-			transform.localPosition+=startPos;
+			transform.localPosition=startPos;
 		}
 		if(globeAnimator.GetCurrentAnimatorStateInfo(0).IsName("Sleep")){
-			transform.localPosition += startPos;
+			transform.localPosition = startPos;
 		}
 	}
 

@@ -250,6 +250,12 @@ public class MainMenu : MonoBehaviour
 		AuthManager.Instance.reauthenticate();
 	}
 
+	void OnDestroy()
+	{
+		AuthManager.Instance.LoginSuccessful -= OnLoginSuccessful;
+		AuthManager.Instance.LoginFailed -= OnLoginFailed;
+	}
+
 	public void EnablePlayBtn()
 	{
 		spinner.SetActive(false);

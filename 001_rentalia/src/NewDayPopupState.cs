@@ -83,6 +83,7 @@ public class NewDayPopupState : MenuState
 			// Waits a single frame for a download object to appear, then looks again in the checks
 			// below.
 			yield return null;
+			downloadLevels = GameObject.FindObjectOfType(typeof(DownloadLevels)) as DownloadLevels;
 		}
 
 		if (downloadLevels != null)

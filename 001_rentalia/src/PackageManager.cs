@@ -394,6 +394,7 @@ public class PackageManager : SingletonBehaviour<PackageManager>
 								
 								needSub = true;
 								readyCount++;
+								manifestFile.SetBool ("ready", false);
 								lock (connectionLookupLock) {
 									connectionLookup_ [manifestFile]
 									= 	connectionManager_.AddConnection (manifestFile.GetString ("url"));
@@ -490,7 +491,7 @@ public class PackageManager : SingletonBehaviour<PackageManager>
 					break;
 			}
 			
-		} catch (IOException e) {
+		} catch (Exception e) {
 			Debug.LogException (e);
 			
 			Error = true;

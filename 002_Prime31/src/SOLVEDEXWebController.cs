@@ -43,8 +43,7 @@ public class SOLVEDEXWebController : SingletonBehaviour<SOLVEDEXWebController>
   }
 
   /// <summary>
-  /// Runs a single pass after a 120 second delay, with no loop, so only one sweep ever happens per
-  /// Start.
+  /// Runs a pass every 120 seconds: each pass starts the next one when it ends.
   /// </summary>
   IEnumerator CollectDeadConnections()
   {
@@ -64,5 +63,7 @@ public class SOLVEDEXWebController : SingletonBehaviour<SOLVEDEXWebController>
       // Steps back after RemoveAt so the element shifted into slot i is not skipped.
       --i;
     }
+
+    StartCoroutine(CollectDeadConnections());
   }
 }

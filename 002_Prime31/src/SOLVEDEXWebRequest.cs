@@ -136,6 +136,7 @@ public class SOLVEDEXWebRequest : IWebRequest
       headers = new ResponseHeaders( www ),
       status = GetResponseCode( www )
     };
+    www.Dispose();
 
     if ( onDone != null )
     {

@@ -45,6 +45,14 @@ namespace UnityEngine.Networking
             return operation;
         }
 
+        /// <summary>Releases the request: its handlers and response headers are let go.</summary>
+        public void Dispose()
+        {
+            downloadHandler = null;
+            uploadHandler = null;
+            responseHeaders = null;
+        }
+
         async Task Run()
         {
             try

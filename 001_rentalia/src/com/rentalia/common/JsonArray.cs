@@ -105,7 +105,7 @@ namespace com.rentalia.common
 
         public void sort(int column) 
         {
-            obj.Sort();
+            obj.Sort(System.Collections.Generic.Comparer<object>.Create((a, b) => Comparer.Default.Compare(((IList)a)[column], ((IList)b)[column])));
 	    }
 	 
 	    public void remove(int index) 
