@@ -10,10 +10,10 @@ public static class SOLVEDEXWeb
 	{
     // Each optional argument goes through a one-slot array so an absent or empty value reaches the
     // native call as null instead of an empty array.
-    object[] postDataObject = new object[1];
+    object[] headerNamesObject = new object[1];
     if (headerNames != null && headerNames.Length > 0)
     {
-      postDataObject[0] = headerNames;
+      headerNamesObject[0] = headerNames;
     }
 
     object[] headerValuesObject = new object[1];
@@ -22,16 +22,14 @@ public static class SOLVEDEXWeb
       headerValuesObject[0] = headerValues;
     }
 
-    object[] headerValuesObject2 = new object[1];
+    object[] postDataObject = new object[1];
     if (postData != null && postData.Length > 0)
     {
-      headerValuesObject2[0] = postData;
+      postDataObject[0] = postData;
     }
 
     AndroidJavaClass jc = new AndroidJavaClass("com.rentalia.SOLVEDEXWeb");
-    // Native argument order is type, address, body, header names, header values, which differs
-    // from this method's parameter order.
-    long result = jc.CallStatic<long>("addRequest", new object[] { requestType, address, headerValuesObject2[0], postDataObject[0], headerValuesObject[0] });
+    long result = jc.CallStatic<long>("addRequest", new object[] { requestType, address, postDataObject[0], headerNamesObject[0], headerValuesObject[0] });
     jc.Dispose();
     return result;
   }
