@@ -6,7 +6,7 @@ using com.rentalia.game;
 public class NewDayPopupState : MenuState
 {
 	public delegate void OnSuccess();
-	public static NewDayPopupState.OnSuccess onSuccess;
+	public static OnSuccess onSuccess;
 
 	public NewDayPopupState()
 	{
@@ -130,7 +130,7 @@ public class NewDayPopupState : MenuState
 		}
 		else
 		{
-			metrics.UnityMetricsManager.LogEvent("game_request_init_failed", new Dictionary<string, string>() {{ "login_hash", UnityCommon.Singleton.SingletonBehaviour<com.rentalia.auth.AuthManager>.Instance.getLoginHash() }});
+			metrics.UnityMetricsManager.LogEvent("game_request_init_failed", new Dictionary<string, string>() {{ "login_hash", com.rentalia.auth.AuthManager.Instance.getLoginHash() }});
 			ChangeState("NewDay Failed");	
 		}
 	}
@@ -148,7 +148,7 @@ public class NewDayPopupState : MenuState
 
 	public void Cancel()
 	{
-		UnityCommon.Singleton.SingletonBehaviour<com.rentalia.auth.AuthManager>.Instance.clearAuthSession();
+		com.rentalia.auth.AuthManager.Instance.clearAuthSession();
 		// Dropping the callback keeps a cancelled flow from reporting success when the menu
 		// transitions out.
 		onSuccess = null;
