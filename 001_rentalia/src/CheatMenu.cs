@@ -270,7 +270,7 @@ public class CheatMenu : MenuScript
 
 	private void RequestComplete ( com.rentalia.shared.command.ServerCommand obj ) {
 		// examine command being done
-		if ( obj.commandType() == 35 ) {
+		if ( obj.commandType() == (int)com.rentalia.shared.command.GameWipeSaveData.commandCode ) {
 			// remove this delegate
 			com.rentalia.game.GameServerState.Instance.OnCommandExecuted -= RequestComplete;
 			
