@@ -36,8 +36,6 @@ public class UnlockCratePopup : BasicPopup
             UnityEngine.Object.DestroyImmediate(child.gameObject);
         }
 
-        int numChildren = 0;
-
         title.text = Localization.Get(info.Title);
 
         JsonReader reader = JsonReader.createReader(info.Bundle);
@@ -78,7 +76,6 @@ public class UnlockCratePopup : BasicPopup
             {
                 sprite.spriteName = thisItem.Image;
             }
-            ++numChildren;
         }
 
         grid.Reposition();

@@ -54,8 +54,6 @@ public class UnlockRewardPopup : BasicPopup
             UnityEngine.Object.DestroyImmediate(child.gameObject);
         }
 
-        int numChildren = 0;
-
         foreach (RewardItemBase item in items)
         {
             GameObject bundleObject = NGUITools.AddChild(grid.gameObject, itemPrefab);
@@ -68,9 +66,6 @@ public class UnlockRewardPopup : BasicPopup
             switch( item.getRewardType() )
             {
                 case RewardItemBase.RewardType.STICKER:
-                    {
-                        StickerRewardItem reward = (StickerRewardItem)item;
-                    }
                     // A sticker always counts as one.
                     label.text = "x" + 1;
                     break;
@@ -102,8 +97,6 @@ public class UnlockRewardPopup : BasicPopup
                     break;
             }
             sprite.spriteName = item.getSpriteName();
-
-            ++numChildren;
         }
         if (noRewardsLabel != null)
         {
