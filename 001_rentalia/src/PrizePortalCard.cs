@@ -48,8 +48,8 @@ public class PrizePortalCard : MonoBehaviour
 
         // Range with int bounds excludes the upper bound, so the result indexes inside
         // revealSounds.
-        int numSounds = UnityEngine.Random.Range(0, revealSounds.Length);
-        NGUITools.PlaySound(rareReward ? revealSoundRare : revealSounds[numSounds]);
+        int soundIndex = UnityEngine.Random.Range(0, revealSounds.Length);
+        NGUITools.PlaySound(rareReward ? revealSoundRare : revealSounds[soundIndex]);
     }
 
     public void Click()

@@ -41,18 +41,18 @@ namespace com.rentalia.common
             t = buf.readLong();
         }
 
-        public void write2ints(int[] blah)
+        public void write2ints(int[] halves)
         {
             // Splits into the high and low 32 bits. Example: 0x100000005 gives [1, 5].
-            blah[0] = (int)((t >> 32) & 0x00000000FFFFFFFF);
-            blah[1] = (int)(t & 0x00000000FFFFFFFF);
+            halves[0] = (int)((t >> 32) & 0x00000000FFFFFFFF);
+            halves[1] = (int)(t & 0x00000000FFFFFFFF);
         }
 
-        public void read2ints(int[] blah)
+        public void read2ints(int[] halves)
         {
             // The low half is masked so sign extension of a negative int cannot overwrite the high
-            // bits. A blah[1] of -1 contributes only 0xFFFFFFFF.
-            t = ((long)blah[0] << 32) | ((long)blah[1] & 0x00000000FFFFFFFF);
+            // bits. A halves[1] of -1 contributes only 0xFFFFFFFF.
+            t = ((long)halves[0] << 32) | ((long)halves[1] & 0x00000000FFFFFFFF);
         }
         
         public long getLong()
