@@ -4,7 +4,7 @@ namespace com.rentalia.shared
 {
     /// <summary>
     /// Record of one reward grant: its source, transaction, dbid, total amount and how much has
-    /// been claimed. It round-trips through JSON under the keys above.
+    /// been claimed. It round-trips through JSON under the keys below.
     /// </summary>
     public class RewardDataBase
     {
